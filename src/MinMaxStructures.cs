@@ -41,7 +41,7 @@ public struct MinMax {
 	{
 		float dSize = (Max - Min) / segmentCount;	// length of single segment
 		int current = (int)((value - Min) / dSize);	// current segment (no movement)
-		float cValue = value - (current * dSize);	// how much point advanced in current segment
+		float cValue = value - Min - (current * dSize);	// how much point advanced in current segment
 
 		// calc distance in whatever direction it is closer
 		if ( cValue > dSize / 2.0f )				// true means current point is closer to next point
@@ -186,3 +186,11 @@ public struct MinMaxOptional {
 		return result;
 	}
 };
+
+public struct MinMaxUIntOptional {
+	public uint? Min, Max;
+
+	public override string ToString () {
+		return string.Format ("MinMaxUIntOptional[{0},{1}]", Min, Max);
+	}
+}

@@ -16,10 +16,23 @@ namespace Gameplay
 
         public static void PauseAll()
         {
+            foreach (var animator in pausables)
+            {
+                if (animator.enabled)
+                {
+                    animator.enabled = false;
+                    paused.Add(animator);
+                }
+            }
         }
 
         public static void UnpauseAll()
         {
+            foreach (var animator in paused)
+            {
+                animator.enabled = true;
+            }
+            paused.Clear();
         }
 
         void Awake()

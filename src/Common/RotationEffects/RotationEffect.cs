@@ -160,4 +160,66 @@ namespace Common.RotationEffects {
 			return this.currentRotation;
 		}
 	}
+
+	/**
+	 * Moves from the last target to a new one over duration, on the effect's clock. Base of the
+	 * slerp and lerp effects below.
+	 */
+	[Serializable]
+	public abstract class InterpolatedRotationEffect : RotationEffect {
+		public float duration = 1.0f;
+
+		public RotationEffect.OverrideMode overrideMode;
+
+		private Quaternion fromRotation = Quaternion.identity;
+		private Quaternion lastTarget = Quaternion.identity;
+
+		// Far in the past, so the effect has ended before any start.
+		private float startTime = float.NegativeInfinity;
+
+		public override RotationEffect.OverrideMode mode {
+			get {
+				return this.overrideMode;
+			}
+		}
+
+		public bool HasEnded() {
+			return currentTime - startTime >= duration;
+		}
+
+		protected void StartFromLastTargetTo(Quaternion target) {
+			this.fromRotation = this.lastTarget;
+			this.lastTarget = target;
+			this.startTime = currentTime;
+		}
+
+		protected abstract Quaternion Interpolate(Quaternion from, Quaternion to, float t);
+
+		public override Quaternion GetCurrentRotation() {
+			float t = HasEnded() ? 1.0f : (currentTime - startTime) / duration;
+			return Interpolate(this.fromRotation, this.lastTarget, t);
+		}
+	}
+
+	[Serializable]
+	public class SlerpRotationEffect : InterpolatedRotationEffect {
+		public void StartSlerpFromLastTargetTo(Quaternion target) {
+			StartFromLastTargetTo(target);
+		}
+
+		protected override Quaternion Interpolate(Quaternion from, Quaternion to, float t) {
+			return Quaternion.Slerp(from, to, t);
+		}
+	}
+
+	[Serializable]
+	public class LerpRotationEffect : InterpolatedRotationEffect {
+		public void StartLerpFromLastTargetTo(Quaternion target) {
+			StartFromLastTargetTo(target);
+		}
+
+		protected override Quaternion Interpolate(Quaternion from, Quaternion to, float t) {
+			return Quaternion.Lerp(from, to, t);
+		}
+	}
 };

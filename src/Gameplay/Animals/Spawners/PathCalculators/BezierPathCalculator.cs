@@ -109,9 +109,8 @@ namespace Gameplay.Animals.Spawners.PathCalculators {
 				}
 
 				if (distance > 0f) {
-					// Past the total length this returns a local position without TransformPoint,
-					// unlike the other branches.
-					return pathPoints[pathPoints.Count - 2].curveToNextPoint.GetPointAtTime(1);
+					// Past the total length this returns the last point.
+					return transform.TransformPoint(pathPoints[pathPoints.Count - 2].curveToNextPoint.GetPointAtTime(1));
 				}
 
 				i--;
