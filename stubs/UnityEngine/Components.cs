@@ -84,10 +84,8 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { properties[name] = value; }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST"] = value; }
-		public Color GetColor(string name) { return properties.TryGetValue(name, out var v) ? (Color)v : default(Color); }
 		public float GetFloat(string name) { return properties.TryGetValue(name, out var v) ? (float)v : 0f; }
 		public Texture GetTexture(string name) { return properties.TryGetValue(name, out var v) ? (Texture)v : null; }
-		public Vector2 GetTextureOffset(string name) { return properties.TryGetValue(name + "_ST", out var v) ? (Vector2)v : Vector2.zero; }
 	}
 
 	/// <summary>material gives this renderer its own copy of the shared material on first use.</summary>

@@ -183,7 +183,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild = true;
-		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
@@ -201,8 +200,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 }

@@ -34,8 +34,7 @@ namespace UnityEngine
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-		public Vector3 normalized => Normalize(this);
-		public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > 1e-5f ? v / m : zero; }
+		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -181,8 +180,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
 		public static float Abs(float f) => Math.Abs(f);
@@ -195,7 +192,6 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -205,7 +201,6 @@ namespace UnityEngine
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 		public static float PingPong(float t, float length) => length - Abs(Repeat(t, length * 2f) - length);
-		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 
 		// Perlin noise: permutation shuffled from a fixed seed, gradients are the four diagonals.
 		static readonly int[] perm = MakePerm();
@@ -267,11 +262,7 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color(1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f);
-		public static Color red => new Color(1f, 0f, 0f);
 		public static Color green => new Color(0f, 1f, 0f);
-		public static Color blue => new Color(0f, 0f, 1f);
-		public static Color clear => new Color(0f, 0f, 0f, 0f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
 		public static bool operator !=(Color x, Color y) => !(x == y);
 		public override bool Equals(object o) => o is Color c && this == c;
@@ -283,7 +274,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	[Serializable]

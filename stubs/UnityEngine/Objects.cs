@@ -187,7 +187,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
