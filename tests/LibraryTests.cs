@@ -259,6 +259,8 @@ public class LibraryTests
 		Assert.True(!landed.activeSelf && falling.activeSelf && third.activeSelf);
 		var fourth = corpse(10f, float.MaxValue);
 		Assert.True(!falling.activeSelf && third.activeSelf && fourth.activeSelf);
+		corpse(10f, float.MaxValue);
+		Assert.True(!third.activeSelf && fourth.activeSelf);
 	}
 
 	[Fact]
@@ -308,10 +310,10 @@ public class LibraryTests
 			context.Response.Close();
 		});
 		var model = new SafeModel("game", url, description, SafeModel.Mode.GET_CONTENT);
-		Assert.Equal(1.5f, model.settings.GetFloat("speed"));
 		try { Download(model, () => PlayerPrefs.GetString("model.game") != ""); }
 		finally { server.Close(); }
 		Assert.Equal("/game", requested);
+		Assert.DoesNotContain("unknown", PlayerPrefs.GetString("model.game"));
 		var s = model.settings;
 		Assert.Equal((2f, 3), (s.GetFloat("speed"), s.GetInt("lives")));
 

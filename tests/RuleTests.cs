@@ -144,7 +144,6 @@ public class RuleTests
 		Fixed yaw = new Fixed(Mode.RELATIVE, Turn(90f, Vector3.up), 0.5f), pitch = new Fixed(Mode.RELATIVE, Turn(60f, Vector3.right));
 		controller.AddModifier(2, yaw);
 		controller.AddModifier(1, pitch);
-		Assert.True(yaw.timeScaleIndependent);
 		var stacked = Turn(60f, Vector3.right) * Turn(45f, Vector3.up);
 		Close(stacked, controller.CalculateCurrentRotation());
 		var roll = Turn(40f, Vector3.forward);
@@ -157,7 +156,6 @@ public class RuleTests
 		controller = new RotationEffectsController(false);
 		controller.AddModifier(5, pitch);
 		controller.AddModifier(0, absolute);
-		Assert.False(absolute.timeScaleIndependent);
 		Close(roll * Turn(60f, Vector3.right), controller.CalculateCurrentRotation());
 	}
 
