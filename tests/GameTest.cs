@@ -14,12 +14,20 @@ public abstract class GameTest
 
 	protected GameTest(bool developer)
 	{
-		Engine.DestroyAll();
 		PlayerPrefs.DeleteAll();
+		ResetEngine();
+		host = new Host(developer);
+	}
+
+	/// <summary>No objects, the fixed seed, normal time, a cleared session and no ad; PlayerPrefs stay.</summary>
+	internal static void ResetEngine()
+	{
+		Engine.DestroyAll();
 		Random.InitState(1);
 		Time.timeScale = 1;
 		Gameplay.SessionInfo.Clear();
-		host = new Host(developer);
+		Heyzap.HZInterstitialAd.unit.SetAvailableForTest(false);
+		Heyzap.HZVideoAd.unit.SetAvailableForTest(false);
 	}
 
 	/// <summary>From the loading screen through the title and the tutorial into the game.</summary>

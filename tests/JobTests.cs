@@ -23,21 +23,8 @@ public class JobTests : GameTest
 	/// <summary>The app started again over the same PlayerPrefs: a new scene, reset as the base does.</summary>
 	static Host Relaunch(bool developer = false)
 	{
-		Engine.DestroyAll();
-		UnityEngine.Random.InitState(1);
-		Time.timeScale = 1;
-		SessionInfo.Clear();
+		ResetEngine();
 		return new Host(developer);
-	}
-
-	static string Output(Action action)
-	{
-		var old = Console.Out;
-		var text = new StringWriter();
-		Console.SetOut(text);
-		try { action(); }
-		finally { Console.SetOut(old); }
-		return text.ToString();
 	}
 
 	Vector3 ScreenOf(Component c) { return scene.camera.WorldToScreenPoint(c.transform.position); }
@@ -99,7 +86,7 @@ public class JobTests : GameTest
 		Assert.False(title.goToDisableWhenNoBest.activeSelf);
 		Assert.Equal(title.titleRectWithoutBestY, title.titleRect.anchoredPosition.y);
 		Assert.False(host.Click("Debug Ads"));
-		var said = Output(() => { host.Click("See Other Games"); host.Click("Start"); });
+		var said = LibraryTests.Capture(() => { host.Click("See Other Games"); host.Click("Start"); });
 		Assert.Contains("Application.OpenURL: market://search?q=pub:Developer", said);
 		Assert.Contains("Analytics: event: Title Screen / See Other Games /  / 0", said);
 
@@ -110,7 +97,7 @@ public class JobTests : GameTest
 		Assert.True(title.goToDisableWhenNoBest.activeSelf);
 		Assert.Equal("42", title.bestScoreText.text);
 		Assert.Equal(title.titleRectWithBestY, title.titleRect.anchoredPosition.y);
-		Assert.Contains("Heyzap: mediation test suite", Output(() => Assert.True(developer.Click("Debug Ads"))));
+		Assert.Contains("Heyzap: mediation test suite", LibraryTests.Capture(() => Assert.True(developer.Click("Debug Ads"))));
 	}
 
 	[Fact]
@@ -295,6 +282,6 @@ public class JobTests : GameTest
 	[Fact]
 	public void BackKeyReachesTheAdSdk()
 	{
-		Assert.Contains("Heyzap: back pressed", Output(host.Back));
+		Assert.Contains("Heyzap: back pressed", LibraryTests.Capture(host.Back));
 	}
 }

@@ -26,13 +26,8 @@ public class LibraryTests
 
 	internal static void Reset()
 	{
-		Engine.DestroyAll();
 		PlayerPrefs.DeleteAll();
-		Random.InitState(1);
-		Time.timeScale = 1;
-		SessionInfo.Clear();
-		Heyzap.HZInterstitialAd.unit.SetAvailableForTest(false);
-		Heyzap.HZVideoAd.unit.SetAvailableForTest(false);
+		GameTest.ResetEngine();
 	}
 
 	static StringWriter log;
