@@ -85,7 +85,7 @@ public static class Easing
 	}
 	
 	private static float easeOutExpo(float current, float length) {
-		float t = current / length - 1;
+		float t = current / length;
 		return -Mathf.Pow(2, -10 * t) + 1;
 	}
 }

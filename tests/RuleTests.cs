@@ -36,7 +36,8 @@ public class RuleTests
 			(E.CONST, 0.5f, 3f, 3f), (E.LINEAR, 0.5f, 2f, 0.25f), (E.LINEAR, 2f, 2f, 1f),
 			(E.EASE_IN, 1f, 2f, 0.125f), (E.EASE_IN, 2f, 2f, 1f), (E.EASE_OUT, 0f, 2f, 0f), (E.EASE_OUT, 1f, 2f, 0.875f),
 			(E.EASE_IN_OUT, 0.25f, 1f, 0.0625f), (E.EASE_IN_OUT, 0.5f, 1f, 0.5f), (E.EASE_IN_OUT, 0.75f, 1f, 0.9375f),
-			(E.EASE_IN_EXPO, 0f, 4f, 1f / 1024f), (E.EASE_IN_EXPO, 4f, 4f, 1f)
+			(E.EASE_IN_EXPO, 0f, 4f, 1f / 1024f), (E.EASE_IN_EXPO, 4f, 4f, 1f),
+			(E.EASE_OUT_EXPO, 0f, 2f, 0f), (E.EASE_OUT_EXPO, 1f, 2f, 0.96875f), (E.EASE_OUT_EXPO, 2f, 2f, 1f - 1f / 1024f)
 		};
 		foreach (var (type, current, length, expected) in cases)
 			Assert.Equal(expected, Easing.ease(type, current, length), 0.00001f);

@@ -3,7 +3,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -188,18 +191,37 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 	}
 
-	/// <summary>Kept in memory for the run.</summary>
+	/// <summary>Kept in memory for the run, and in a file once the start names one, as the engine keeps them on the device.</summary>
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		static string file;
+
+		/// <summary>Loads what the file holds, then writes it on every change: each key's type name and value.</summary>
+		public static void KeepIn(string path)
+		{
+			file = path;
+			if (!File.Exists(path)) return;
+			foreach (var p in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path)))
+				values[p.Key] = p.Value[0] == "Int32" ? int.Parse(p.Value[1], CultureInfo.InvariantCulture)
+					: p.Value[0] == "Single" ? float.Parse(p.Value[1], CultureInfo.InvariantCulture) : (object)p.Value[1];
+		}
+
+		static void Save()
+		{
+			if (file == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+			File.WriteAllText(file, JsonSerializer.Serialize(values.ToDictionary(p => p.Key,
+				p => new[] { p.Value.GetType().Name, Convert.ToString(p.Value, CultureInfo.InvariantCulture) })));
+		}
 
 		static T Get<T>(string key, T defaultValue) { return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void SetString(string key, string value) { values[key] = value; }
-		public static void DeleteAll() { values.Clear(); }
+		public static void SetInt(string key, int value) { values[key] = value; Save(); }
+		public static void SetFloat(string key, float value) { values[key] = value; Save(); }
+		public static void SetString(string key, string value) { values[key] = value; Save(); }
+		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 }
