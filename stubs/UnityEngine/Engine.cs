@@ -210,7 +210,7 @@ namespace UnityEngine
 		static void Save()
 		{
 			if (file == null) return;
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllText(file, JsonSerializer.Serialize(values.ToDictionary(p => p.Key,
 				p => new[] { p.Value.GetType().Name, Convert.ToString(p.Value, CultureInfo.InvariantCulture) })));
 		}
