@@ -53,6 +53,8 @@ public class JobTests : GameTest
 		host.Tap(p.x, p.y);
 	}
 
+	void RemoveFakeWall() { scene.root.transform.GetComponentsInChildren<BoxCollider>().Single(b => b.name == "Fake Wall").enabled = false; }
+
 	void WaitForDeath(int seconds = 40)
 	{
 		for (int i = 0; i < seconds * 60 && scene.player.isAlive; i++) host.Wait(Host.FRAME);
@@ -156,6 +158,19 @@ public class JobTests : GameTest
 		host.Wait(0.2f);
 		Assert.False(scene.stampedeSpawner.enabled);
 		Assert.True(scene.duckSpawner.enabled && scene.powerupSpawner.enabled && scene.angrySpawner.enabled);
+
+		// A full restart ends a running stampede: its end turns no spawner on.
+		SpawnersControllerBehaviour.get.PlayStampedeFor(1f);
+		SpawnersControllerBehaviour.get.FullRestart();
+		host.Wait(1.2f);
+		Assert.False(scene.stampedeSpawner.enabled || scene.duckSpawner.enabled || scene.powerupSpawner.enabled || scene.angrySpawner.enabled);
+	}
+
+	[Fact]
+	public void TheShipSwaysAroundWhereItStarted()
+	{
+		host.Wait(120f);
+		Assert.InRange(Quaternion.Angle(Quaternion.identity, FlyingControllerBehaviour.get.transform.localRotation), 0f, 10f);
 	}
 
 	[Fact]
@@ -175,6 +190,11 @@ public class JobTests : GameTest
 		host.Tap(1230, 670);
 		Assert.Equal(4u, Weapon.currentAmmo);
 		Assert.Equal("Gameplay", State);
+
+		// Where no fake wall lies under the touch, the weapon is not turned and the shot still counts.
+		RemoveFakeWall();
+		Shoot(WaitFor(scene.duckPrefab));
+		Assert.Equal(2u, SessionInfo.animalsKilled);
 	}
 
 	[Fact]
@@ -214,6 +234,13 @@ public class JobTests : GameTest
 		Shoot(WaitFor(scene.powerupPrefab));
 		Assert.Equal("Rifle", Weapon.weaponName);
 		Assert.True(Popup("Herd Mode").activeSelf);
+
+		// A weapon name that no prefab carries keeps the rifle in hand.
+		scene.player.weaponController.SetWeaponWithName("Laser");
+		host.Wait(0.1f);
+		Assert.True(Weapon.weaponName == "Rifle" && Weapon.gameObject.activeSelf);
+		RemoveFakeWall();
+		Assert.DoesNotContain("Exception", LibraryTests.Capture(() => host.Hold(640, 540, 0.5f)));
 	}
 
 	[Fact]

@@ -153,9 +153,11 @@ public class LibraryTests
 		realtime.realtime = true;
 		var fixedBefore = fixedTime.transform.localRotation;
 		Time.timeScale = 0;
-		// Frames longer than the 0.02 s real-time step: each OnGUI turns 0.02 s worth.
-		for (int i = 0; i < 50; i++) Engine.Step(0.021f);
-		Assert.InRange(Quaternion.Angle(Quaternion.AngleAxis(90f, Vector3.right), realtime.transform.localRotation), 0f, 0.5f);
+		Engine.Step(1f / 60);
+		var turned = realtime.transform.localRotation;
+		// At 60 frames a second, shorter than the 0.02 s real-time step, one second still turns 90 degrees.
+		for (int i = 0; i < 60; i++) Engine.Step(1f / 60);
+		Assert.InRange(Quaternion.Angle(Quaternion.AngleAxis(90f, Vector3.right) * turned, realtime.transform.localRotation), 0f, 0.5f);
 		Assert.True(fixedBefore == fixedTime.transform.localRotation);
 	}
 
@@ -256,6 +258,13 @@ public class LibraryTests
 		Assert.True(!falling.activeSelf && third.activeSelf && fourth.activeSelf);
 		corpse(10f, float.MaxValue);
 		Assert.True(!third.activeSelf && fourth.activeSelf);
+
+		// Once all are despawned, a corpse object reused as a live animal is no longer tracked.
+		dead.DespawnAll();
+		fourth.SetActive(true);
+		corpse(10f, float.MaxValue);
+		corpse(10f, float.MaxValue);
+		Assert.True(fourth.activeSelf);
 	}
 
 	[Fact]

@@ -49,7 +49,7 @@ namespace Gameplay {
 
 				// Noise between 0 and 1 is shifted to about -0.5..0.5 and scaled, so diffLength 2
 				// gives about ±1 degree per axis.
-				Vector3 randomRotation = (randomVector.normalized - Vector3.one * 0.5f) * diffLength;
+				Vector3 randomRotation = (randomVector - Vector3.one * 0.5f) * diffLength;
 
 				Quaternion rotation = Quaternion.Euler(randomRotation);
 				

@@ -70,12 +70,12 @@ namespace Gameplay
 
         public void EndAllPowerups()
         {
-            // Only ends the effects; the end times stay in the dictionary until FixedUpdate
-            // removes them.
+            // Ends the effects and drops the end times, so FixedUpdate does not end them again.
             foreach (PowerupType type in activePowerupsEndTimes.Keys)
             {
                 EndPowerup(type);
             }
+            activePowerupsEndTimes.Clear();
         }
 
         private void SetEndTimeFor(PowerupType type, float duration)

@@ -28,15 +28,14 @@ namespace UsefulBehaviours {
 		 * the callback.
 		 */
 		void OnGUI() {
-			// Each real-time tick advances by exactly this step, however long the real gap was. If
-			// OnGUI runs less often than every 0.02 s, the rotation runs slower than
-			// rotationSpeed.
+			// Real-time ticks are at least this far apart; each turns by the real time since the
+			// last one.
 			const float RT_UPDATE_INTERVAL		= 0.02f;
 			
 			// OnGUI keeps firing while timeScale is 0, when FixedUpdate stops.
 			if( this.realtime && (Time.realtimeSinceStartup > this.lastRTUpdateTime + RT_UPDATE_INTERVAL) ) {
+				this.ProcessRotate( Time.realtimeSinceStartup - this.lastRTUpdateTime );
 				this.lastRTUpdateTime = Time.realtimeSinceStartup;
-				this.ProcessRotate( RT_UPDATE_INTERVAL );
 			}
 		}
 		

@@ -56,7 +56,7 @@ namespace Gameplay.Animals
 		}
 
 		/// <summary>
-		/// The lists are not cleared, so calling this twice despawns the same objects again.
+		/// Despawns every tracked corpse and forgets them, so their pooled objects can be reused.
 		/// </summary>
 		public void DespawnAll()
 		{
@@ -69,6 +69,9 @@ namespace Gameplay.Animals
 			{
 				dAnimal.Despawn();
 			}
+
+			fallingAnimals.Clear();
+			deadAnimals.Clear();
 		}
 
 		private void Awake()
@@ -112,7 +115,7 @@ namespace Gameplay.Animals
 					deadAnimals.Add(info.animator.gameObject);
 					fallingAnimals.RemoveAt(i);
 				}
-				else if(didHitTerrain == false && PlayerBehaviour.get.transform.position.y > transform.position.y)
+				else if(didHitTerrain == false && PlayerBehaviour.get.transform.position.y > animalPos.y)
 				{
 					fallingAnimals.RemoveAt(i);
 				}

@@ -88,7 +88,7 @@ namespace Gameplay.Player
                     {
                         MonoBehaviourSingleton<StartWarsCameraManager>.get.ShotShake(weaponController.currentWeaponBehaviour.shootType);
                         weaponController.weaponAnimator.ShootEffect();
-                        weaponController.weaponAnimator.RotateTowards(shootResult.fakeHitPoint);
+                        if (shootResult != null) weaponController.weaponAnimator.RotateTowards(shootResult.fakeHitPoint);
 
                         // The kill counter and the on-screen count only change when the ray hits
                         // an animal.
@@ -99,7 +99,7 @@ namespace Gameplay.Player
                             MonoBehaviourSingleton<StateMachine>.get.GetCurrentStateAs<GameplayStateBehaviour>().BumpPointsText();
                         }
 					}
-                    else if (weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD)
+                    else if (weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD && shootResult != null)
                     {
                         weaponController.weaponAnimator.RotateTowards(shootResult.fakeHitPoint);
                     }

@@ -22,13 +22,17 @@ namespace Gameplay.Player
 
         public void SetWeaponWithName(string weaponName)
         {
+            // A name that no prefab carries keeps the current weapon as it is.
+            WeaponBehaviour weapon = GetWeapon(weaponName);
+            if (weapon == null) return;
+
             // Only one weapon is active at a time; the previous one is hidden, not destroyed.
             if (currentWeaponBehaviour != null)
             {
                 currentWeaponBehaviour.gameObject.SetActive(false);
             }
 
-            currentWeaponBehaviour = GetWeapon(weaponName);
+            currentWeaponBehaviour = weapon;
             // The new weapon stays hidden until FixedUpdate shows it, once the animator is not
             // trying to show a weapon.
             currentWeaponBehaviour.gameObject.SetActive(false);

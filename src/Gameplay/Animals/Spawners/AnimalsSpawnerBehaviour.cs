@@ -33,6 +33,7 @@ namespace Gameplay.Animals.Spawners {
 			currentCurveStartTime = 0f;
 			currentCurveDuration = 1f;
 			currentCurveFactorAddition = 0f;
+			firstCurveRandomized = false;
 
 			foreach (Transform child in transform) {
 				UnitySpawningExtensions.Despawn(child.gameObject);

@@ -46,6 +46,7 @@ namespace Gameplay.Animals.Spawners {
 			}
 
 			AllSpawnersOff();
+			stampedeActive = false;
 		}
 
 		public void StartSpawning() {
@@ -99,6 +100,10 @@ namespace Gameplay.Animals.Spawners {
 
 		private void AllSpawnersOff() {
 			foreach (AnimalsSpawnerBehaviour behaviour in allSpawners) {
+				behaviour.enabled = false;
+			}
+
+			foreach (AnimalsSpawnerBehaviour behaviour in stampedeSpawners) {
 				behaviour.enabled = false;
 			}
 		}
