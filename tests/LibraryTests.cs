@@ -331,7 +331,7 @@ public class LibraryTests
 	[Fact]
 	public void GameInputMergesTouchAndMouse()
 	{
-		var input = Singleton<GameInput>.get;
+		var input = GameInput.get;
 		Action<int, TouchPhase, float> touch = (finger, phase, x) =>
 		{
 			Input.touches = new[] { new Touch { fingerId = finger, phase = phase, position = new Vector2(x, 200f) } };

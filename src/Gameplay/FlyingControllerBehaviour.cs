@@ -57,13 +57,13 @@ namespace Gameplay {
 
 				randomRotationModifier.StartLerpFromLastTargetTo(target);
 
-				if (MonoBehaviourSingleton<PlayerBehaviour>.get.weaponController != null) {
+				if (PlayerBehaviour.get.weaponController != null) {
 					// The change from the current rotation to the new target, rather than the
 					// absolute rotation, is passed on.
 					Quaternion difference = Quaternion.Inverse(transform.localRotation) * target;
-					MonoBehaviourSingleton<PlayerBehaviour>.get.weaponController.weaponAnimator.FlyingRotationStart(difference);
+					PlayerBehaviour.get.weaponController.weaponAnimator.FlyingRotationStart(difference);
 
-					MonoBehaviourSingleton<SpawnersControllerBehaviour>.get.FlyingRotationStart(difference);
+					SpawnersControllerBehaviour.get.FlyingRotationStart(difference);
 				}
 			}
 		}

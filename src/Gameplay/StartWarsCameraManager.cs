@@ -19,7 +19,7 @@ namespace Gameplay
 
         public void Awake()
         {
-            controller = MonoBehaviourSingleton<CameraControllerBehaviour>.get;
+            controller = CameraControllerBehaviour.get;
             int slot = 0;
             // Modifiers take slots in the order they are added, from 0 to 5.
             controller.rotationEffects.AddModifier(slot++, tapRotateModifier);

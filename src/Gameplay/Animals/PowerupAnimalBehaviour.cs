@@ -15,17 +15,17 @@ namespace Gameplay.Animals {
 			// eligible at once and needs a colour from GetPowerupColorForPowerup.
 			powerupType = (PowerupsManagerBehaviour.PowerupType)UnityEngine.Random.Range(0, Enum.GetValues(typeof(PowerupsManagerBehaviour.PowerupType)).Length);
 
-			Color color = MonoBehaviourSingleton<PowerupsManagerBehaviour>.get.GetPowerupColorForPowerup(powerupType);
-			outlineController.SetOutline(color, MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.powerupOutlineWidth);
+			Color color = PowerupsManagerBehaviour.get.GetPowerupColorForPowerup(powerupType);
+			outlineController.SetOutline(color, GlobalConfigurationBehaviour.get.powerupOutlineWidth);
 		}
 
 		public override void GotShot(RaycastHit hitInfo, float powerMultiplier = 1) {
 			// The outline is cleared with width zero before the powerup starts, so a shot animal
 			// stops glowing.
-			Color color = MonoBehaviourSingleton<PowerupsManagerBehaviour>.get.GetPowerupColorForPowerup(powerupType);
+			Color color = PowerupsManagerBehaviour.get.GetPowerupColorForPowerup(powerupType);
 			outlineController.SetOutline(color, 0);
 
-			MonoBehaviourSingleton<PowerupsManagerBehaviour>.get.StartPowerup(powerupType);
+			PowerupsManagerBehaviour.get.StartPowerup(powerupType);
 
 			base.GotShot(hitInfo, powerMultiplier);
 		}

@@ -12,7 +12,7 @@ namespace Gameplay.Audio {
 		private uint lastAnimalsOnScreen = 0;
 
 		protected override void FixedUpdate() {
-			if (MonoBehaviourSingleton<GameUI.States.StateMachine>.get.CurrentStateIs<GameUI.States.GameplayStateBehaviour>()) {
+			if (GameUI.States.StateMachine.get.CurrentStateIs<GameUI.States.GameplayStateBehaviour>()) {
 
 				base.FixedUpdate();
 

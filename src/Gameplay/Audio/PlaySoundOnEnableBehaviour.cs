@@ -9,7 +9,7 @@ namespace Gameplay.Audio {
 	public class PlaySoundOnEnableBehaviour : PlaySoundFromAnimationBehaviour {
 		private void OnEnable() {
 			soundConfig.CalculatePanStereoFromPosition(transform.position);
-			soundConfig.CalculateVolumeFromDistanceLinear(transform.position, MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.animalDieSoundLinearMaxDistance);
+			soundConfig.CalculateVolumeFromDistanceLinear(transform.position, GlobalConfigurationBehaviour.get.animalDieSoundLinearMaxDistance);
 
 			Play();
 		}

@@ -28,21 +28,21 @@ namespace Gameplay.Player
         {
             transform.position = new Vector3(origin.position.x, transform.position.y, origin.position.z);
 
-            MonoBehaviourSingleton<SpawnersControllerBehaviour>.get.FullRestart();
-            MonoBehaviourSingleton<SpawnersControllerBehaviour>.get.StartSpawning();
+            SpawnersControllerBehaviour.get.FullRestart();
+            SpawnersControllerBehaviour.get.StartSpawning();
 
             // The name must match a weapon prefab's weaponName in the loader.
             weaponController.SetWeaponWithName("Shotgun");
-            MonoBehaviourSingleton<StateMachine>.get.GetCurrentStateAs<GameplayStateBehaviour>().SetDuckCount(0);
-            MonoBehaviourSingleton<ParticlesSpawnerBehaviour>.get.ClearAll();
+            StateMachine.get.GetCurrentStateAs<GameplayStateBehaviour>().SetDuckCount(0);
+            ParticlesSpawnerBehaviour.get.ClearAll();
 
             alive = true;
         }
 
         public void Die()
         {
-            MonoBehaviourSingleton<StateMachine>.get.ChangeStateTo("Game Over");
-            MonoBehaviourSingleton<PowerupsManagerBehaviour>.get.EndAllPowerups();
+            StateMachine.get.ChangeStateTo("Game Over");
+            PowerupsManagerBehaviour.get.EndAllPowerups();
             alive = false;
         }
 
@@ -55,48 +55,48 @@ namespace Gameplay.Player
 
         private void UpdateInput()
         {
-            Singleton<GameInput>.get.Update();
+            GameInput.get.Update();
 
-			if(Singleton<GameInput>.get.started || Singleton<GameInput>.get.holding)
+			if(GameInput.get.started || GameInput.get.holding)
 			{
                 // Touches are ignored outside the gameplay state, and also where the gameplay
                 // screen reports it cannot shoot at that point.
-                if (!MonoBehaviourSingleton<StateMachine>.get.CurrentStateIs<GameplayStateBehaviour>())
+                if (!StateMachine.get.CurrentStateIs<GameplayStateBehaviour>())
                 {
                     return;
                 }
 
-                if (!MonoBehaviourSingleton<StateMachine>.get.GetCurrentStateAs<GameplayStateBehaviour>().CheckIfCanShootOver(Singleton<GameInput>.get.position))
+                if (!StateMachine.get.GetCurrentStateAs<GameplayStateBehaviour>().CheckIfCanShootOver(GameInput.get.position))
                 {
                     return;
                 }
 
                 // Aims the camera and weapon at where the touch ray meets the FakeWall layer, not
                 // at the animal, so aiming works even on a miss.
-                var shootResult = ShootingController.WeaponRotationTest(transform.position, Singleton<GameInput>.get.position);
+                var shootResult = ShootingController.WeaponRotationTest(transform.position, GameInput.get.position);
                 if (shootResult != null)
                 {
-                    MonoBehaviourSingleton<StartWarsCameraManager>.get.RotateTowardsHitPoint(shootResult.fakeHitPoint);
+                    StartWarsCameraManager.get.RotateTowardsHitPoint(shootResult.fakeHitPoint);
                 }
 
                 // The single-shot weapon fires once per new press; the automatic weapon fires on
                 // every frame the press is held, limited by its own delay.
-                if ((weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.SHOOT_AND_RELOAD && Singleton<GameInput>.get.started) ||
-				    (weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD && Singleton<GameInput>.get.holding))
+                if ((weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.SHOOT_AND_RELOAD && GameInput.get.started) ||
+				    (weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD && GameInput.get.holding))
 				{
                     if (weaponController.currentWeaponBehaviour.TryToShoot())
                     {
-                        MonoBehaviourSingleton<StartWarsCameraManager>.get.ShotShake(weaponController.currentWeaponBehaviour.shootType);
+                        StartWarsCameraManager.get.ShotShake(weaponController.currentWeaponBehaviour.shootType);
                         weaponController.weaponAnimator.ShootEffect();
                         if (shootResult != null) weaponController.weaponAnimator.RotateTowards(shootResult.fakeHitPoint);
 
                         // The kill counter and the on-screen count only change when the ray hits
                         // an animal.
-                        if (ShootingController.Shoot(transform.position, Singleton<GameInput>.get.position))
+                        if (ShootingController.Shoot(transform.position, GameInput.get.position))
                         {
                             SessionInfo.animalsKilled++;
-                            MonoBehaviourSingleton<StateMachine>.get.GetCurrentStateAs<GameplayStateBehaviour>().SetDuckCount(SessionInfo.animalsKilled);
-                            MonoBehaviourSingleton<StateMachine>.get.GetCurrentStateAs<GameplayStateBehaviour>().BumpPointsText();
+                            StateMachine.get.GetCurrentStateAs<GameplayStateBehaviour>().SetDuckCount(SessionInfo.animalsKilled);
+                            StateMachine.get.GetCurrentStateAs<GameplayStateBehaviour>().BumpPointsText();
                         }
 					}
                     else if (weaponController.currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.AUTOMATIC_NO_RELOAD && shootResult != null)
@@ -119,7 +119,7 @@ namespace Gameplay.Player
             if (!alreadyOnAutomatic)
             {
                 weaponController.SetWeaponWithName("Rifle");
-				Singleton<GameInput>.get.ClearCurrentHold();
+				GameInput.get.ClearCurrentHold();
 			}
         }
         

@@ -18,7 +18,7 @@ namespace Gameplay.Player
         {
             simpleRotationBehaviour = GetComponent<SimpleSlerpRotationBehaviour>();
             // Weapon turns take the globally configured duration.
-            simpleRotationBehaviour.rotationDuration = MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.weaponRotationDuration;
+            simpleRotationBehaviour.rotationDuration = GlobalConfigurationBehaviour.get.weaponRotationDuration;
             audioSource = GetComponent<AudioSource>();
         }
 
@@ -38,7 +38,7 @@ namespace Gameplay.Player
         {
             // Turns the weapon only part of the way toward the ship's turn: a factor of 0.5 gives
             // half the angle.
-            simpleRotationBehaviour.StartRotation(Quaternion.Lerp(Quaternion.identity, shipRotationDiff, MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.weaponRotationFactor));
+            simpleRotationBehaviour.StartRotation(Quaternion.Lerp(Quaternion.identity, shipRotationDiff, GlobalConfigurationBehaviour.get.weaponRotationFactor));
         }
         
 		public void RotateTowards(Vector3 hitPoint)
@@ -53,12 +53,12 @@ namespace Gameplay.Player
             // lets its sound play on instead of restarting it each shot.
             if (currentWeaponBehaviour.shootType == WeaponBehaviour.ShootType.SHOOT_AND_RELOAD)
             {
-                MonoBehaviourSingleton<CameraControllerBehaviour>.get.animator.SetTrigger("Shoot");
+                CameraControllerBehaviour.get.animator.SetTrigger("Shoot");
                 audioSource.Play();
             }
             else
             {
-                MonoBehaviourSingleton<CameraControllerBehaviour>.get.animator.SetTrigger("Short Shoot");
+                CameraControllerBehaviour.get.animator.SetTrigger("Short Shoot");
                 if (!audioSource.isPlaying)
                     audioSource.Play();
             }

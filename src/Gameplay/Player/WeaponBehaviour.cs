@@ -32,7 +32,7 @@ namespace Gameplay.Player
         {
             animator = GetComponent<Animator>();
 			// Sets the configured animator speed; Update later divides it by the time scale.
-			animator.speed = MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.weaponAnimatorSpeed;
+			animator.speed = GlobalConfigurationBehaviour.get.weaponAnimatorSpeed;
             currentAmmo = ammoCapacity;
 		}
 
@@ -76,7 +76,7 @@ namespace Gameplay.Player
             {
                 // Uses real time, so the fire rate stays the same when Time.timeScale changes;
                 // lastShootTime starts at 0.
-                if (Time.realtimeSinceStartup > lastShootTime + MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.weaponAutomaticShootDelay)
+                if (Time.realtimeSinceStartup > lastShootTime + GlobalConfigurationBehaviour.get.weaponAutomaticShootDelay)
                 {
                     lastShootTime = Time.realtimeSinceStartup;
                     return true;
@@ -121,7 +121,7 @@ namespace Gameplay.Player
             // adds one and lowers it by one, so 6 goes to 0 while ammo goes from 0 to 6.
             animator.SetInteger("Reload", (int) ammoCapacity);
             reloading = true;
-            MonoBehaviourSingleton<GameUI.States.StateMachine>.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().ShowContextualPopup("Reload");
+            GameUI.States.StateMachine.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().ShowContextualPopup("Reload");
             GetComponent<PlaySoundFromAnimationBehaviour>().PlayWithClip(reloadClip);
         }
 
@@ -144,7 +144,7 @@ namespace Gameplay.Player
                 lastTimeScale = Time.timeScale;
                 // Cancels the time scale so reload animations run in real time: speed 1 at time
                 // scale 0.5 becomes 2.
-                animator.speed = MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.weaponAnimatorSpeed / Time.timeScale;
+                animator.speed = GlobalConfigurationBehaviour.get.weaponAnimatorSpeed / Time.timeScale;
             }
         }
 
@@ -163,7 +163,7 @@ namespace Gameplay.Player
 
         private void UpdateAmmoUI()
         {
-            MonoBehaviourSingleton<GameUI.States.StateMachine>.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().SetAmmo(currentAmmo);
+            GameUI.States.StateMachine.get.GetCurrentStateAs<GameUI.States.GameplayStateBehaviour>().SetAmmo(currentAmmo);
         }
     }
 }

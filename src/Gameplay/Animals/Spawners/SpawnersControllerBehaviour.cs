@@ -20,7 +20,7 @@ namespace Gameplay.Animals.Spawners {
 			FullRestart();
 
 			simpleRotationBehaviour = GetComponent<SimpleSlerpRotationBehaviour>();
-			simpleRotationBehaviour.rotationDuration = MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.spawnersRotationDuration;
+			simpleRotationBehaviour.rotationDuration = GlobalConfigurationBehaviour.get.spawnersRotationDuration;
 		}
 
 		public void FlyingRotationStart(Quaternion shipRotationDiff) {
@@ -29,13 +29,13 @@ namespace Gameplay.Animals.Spawners {
 			shipRotationDiff.ToAngleAxis(out angle, out axis);
 			// The sway rotation is scaled by spawnersRotationFactor about the same axis; a factor
 			// of 0.5 turns 10 degrees into 5.
-			angle *= MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get.spawnersRotationFactor;
+			angle *= GlobalConfigurationBehaviour.get.spawnersRotationFactor;
 
 			simpleRotationBehaviour.StartRotation(Quaternion.AngleAxis(angle, axis));
 		}
 
 		public void FullRestart() {
-			MonoBehaviourSingleton<DeadAnimalsControllerBehaviour>.get.DespawnAll();
+			DeadAnimalsControllerBehaviour.get.DespawnAll();
 
 			// Reads all child spawners again, so spawners added later are included after the next
 			// restart.

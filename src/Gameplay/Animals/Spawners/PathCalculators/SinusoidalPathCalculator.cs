@@ -29,7 +29,7 @@ namespace Gameplay.Animals.Spawners.PathCalculators {
 
 			basePosition = startPosition + basePosition * distance;
 
-			GlobalConfigurationBehaviour config = MonoBehaviourSingleton<GlobalConfigurationBehaviour>.get;
+			GlobalConfigurationBehaviour config = GlobalConfigurationBehaviour.get;
 
 			float sinLength = config.powerupStampedeSinusLength;
 			float sinMultiplier = config.powerupStampedeSinusMultiplier;
