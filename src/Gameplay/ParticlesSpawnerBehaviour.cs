@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common.Spawning;
 using UnityEngine;
 
 namespace Gameplay {
@@ -46,7 +47,7 @@ namespace Gameplay {
 		
 		public void ClearAll() {
 			foreach (SpawnedParticlesInfo info in spawnedParticlesInfos) {
-				UnitySpawningExtensions.Despawn(info.system.gameObject);
+				info.system.gameObject.Despawn();
 			}
 
 			spawnedParticlesInfos.Clear();

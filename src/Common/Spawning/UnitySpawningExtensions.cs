@@ -1,5 +1,3 @@
-// AnimalsSpawnerBehaviour and ParticlesSpawnerBehaviour name this class without a using directive.
-global using UnitySpawningExtensions = Common.Spawning.UnitySpawningExtensions;
 using System.Collections.Generic;
 using UnityEngine;
 

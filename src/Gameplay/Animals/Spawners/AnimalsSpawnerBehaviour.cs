@@ -1,3 +1,4 @@
+using Common.Spawning;
 using UnityEngine;
 
 namespace Gameplay.Animals.Spawners {
@@ -36,7 +37,7 @@ namespace Gameplay.Animals.Spawners {
 			firstCurveRandomized = false;
 
 			foreach (Transform child in transform) {
-				UnitySpawningExtensions.Despawn(child.gameObject);
+				child.gameObject.Despawn();
 			}
 		}
 
