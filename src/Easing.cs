@@ -36,13 +36,13 @@ public static class Easing
 	}
 
 	//dictionary call
-	public static float ease(EasingType type, float m_current, float m_length) {
+	public static float ease(EasingType type, float current, float length) {
 		EaseFunction function;
 		if(easeFunctions.TryGetValue(type, out function)) {
-			return function(m_current, m_length);
+			return function(current, length);
 		} else {
 			// Unknown types fall back to CONST behaviour.
-			return m_length;
+			return length;
 		}
 	}
 	

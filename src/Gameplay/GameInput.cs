@@ -14,7 +14,7 @@ namespace Gameplay
 
 		public bool started
 		{
-			get{ return hold; }
+			get{ return startedThisFrame; }
 		}
 
         public bool holding
@@ -31,13 +31,13 @@ namespace Gameplay
 
 		private int lastFingerId = UNUSED_FINGER_ID;
 
-		private bool hold;
+		private bool startedThisFrame;
         private bool fingerHold;
 
 		public void Update()
 		{
 			// started is reset every frame, so it marks only the press frame.
-			hold = false;
+			startedThisFrame = false;
 
 			var touches = Input.touches;
 			foreach (var touch in touches)
@@ -45,7 +45,7 @@ namespace Gameplay
 				// Any new touch takes over the pointer, even while another finger is down.
 				if(touch.phase == TouchPhase.Began)
 				{
-					hold = true;
+					startedThisFrame = true;
                     fingerHold = true;
 					lastFingerId = touch.fingerId;
 					lastFingerPosition = touch.position;
@@ -66,7 +66,7 @@ namespace Gameplay
 			//Simulate touches from mouse events
 			if(Input.GetMouseButtonDown(0))
 			{
-				hold = true;
+				startedThisFrame = true;
                 fingerHold = true;
 				lastFingerId = MOUSE_FINGER_ID;
 				lastFingerPosition = Input.mousePosition;

@@ -107,9 +107,9 @@ namespace Common.RotationEffects {
 			} else if(currentFactor == 1) {
 				return Quaternion.identity;
 			} else {
-				float coinTossPhase = 1.0f - currentFactor;
+				float shakeWeight = 1.0f - currentFactor;
 				
-				return Quaternion.Slerp(Quaternion.identity, UnityEngine.Random.rotation, coinTossPhase);
+				return Quaternion.Slerp(Quaternion.identity, UnityEngine.Random.rotation, shakeWeight);
 			}
 		}
 		

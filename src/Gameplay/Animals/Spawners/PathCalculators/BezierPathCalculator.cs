@@ -42,7 +42,7 @@ namespace Gameplay.Animals.Spawners.PathCalculators {
 		private void PrecalculatePathPointsDistances() {
 			RecalculateCurves();
 
-			float DistanceSum = 0;
+			float totalDistance = 0;
 
 			for (int i = 0; i < pathPoints.Count - 1; i++) {
 				PathPoint point = pathPoints[i];
@@ -55,11 +55,11 @@ namespace Gameplay.Animals.Spawners.PathCalculators {
 					point.curveToNextPointInternalDistances[j] = (point.curveToNextPoint.GetPointAtTime(j / INTERNAL_PARTS_FLOAT + INTERNAL_PARTS_INVERTED) - point.curveToNextPoint.GetPointAtTime(j / INTERNAL_PARTS_FLOAT)).magnitude;
 					float distance = point.curveToNextPointInternalDistances[j];
 					point.curveToNextPointDistance += distance;
-					DistanceSum += distance;
+					totalDistance += distance;
 				}
 			}
 
-			distanceSum = DistanceSum;
+			distanceSum = totalDistance;
 		}
 
 		public void RecalculateCurves() {
