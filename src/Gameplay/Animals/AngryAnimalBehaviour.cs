@@ -44,15 +44,15 @@ namespace Gameplay.Animals
 			if(path is BezierPathCalculator)
 			{
 				var bezierPathCalculator = (path as BezierPathCalculator);
-				var lastPathPoints = bezierPathCalculator.pathPoints[bezierPathCalculator.pathPoints.Count - 1];
+				var lastPathPoint = bezierPathCalculator.pathPoints[bezierPathCalculator.pathPoints.Count - 1];
 
 				var playerPos = PlayerBehaviour.get.angryAnimalsDestinationPosition;
 				
 				// Moves the last point onto the player's target and rebuilds the curves only when
 				// it is off, since this changes the shared calculator for every animal using it.
-				if(bezierPathCalculator.transform.TransformPoint(lastPathPoints.position) != playerPos)
+				if(bezierPathCalculator.transform.TransformPoint(lastPathPoint.position) != playerPos)
 				{
-					lastPathPoints.position = bezierPathCalculator.transform.InverseTransformPoint(playerPos);
+					lastPathPoint.position = bezierPathCalculator.transform.InverseTransformPoint(playerPos);
 
 					bezierPathCalculator.RecalculateCurves();
 				}

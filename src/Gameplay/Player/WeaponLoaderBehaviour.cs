@@ -12,12 +12,12 @@ namespace Gameplay.Player
         public WeaponBehaviour currentWeaponBehaviour { get; private set; }
         public WeaponAnimator weaponAnimator { get; private set; }
 
-        private AudioSource audioBehaviour;
+        private AudioSource audioSource;
 
         private void Awake()
         {
             weaponAnimator = GetComponent<WeaponAnimator>();
-            audioBehaviour = GetComponent<AudioSource>();
+            audioSource = GetComponent<AudioSource>();
         }
 
         public void SetWeaponWithName(string weaponName)
@@ -54,7 +54,7 @@ namespace Gameplay.Player
                 {
                     currentWeaponBehaviour.gameObject.SetActive(true);
                     // The loader's audio clip follows the weapon that was just shown.
-                    audioBehaviour.clip = currentWeaponBehaviour.shootAudioClip;
+                    audioSource.clip = currentWeaponBehaviour.shootAudioClip;
                     waitForCurrentWeaponToBeShownAfterAnimationHasStarted = false;
                 }
             }
